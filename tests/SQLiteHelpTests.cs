@@ -12,6 +12,7 @@ namespace EnterpriseApplications.Tests
         [Fact]
         public void RunsStatementsQueriesTransactionsAndParametersOnTestDll()
         {
+            string dir = TestHost.Dir;
             SQLiteHelp db = SQLiteHelp.CreateSQLiteHelp();
             db.ExecuteQuery("drop table if exists t_help");
             db.ExecuteQuery("create table t_help(id integer, mc text)");
@@ -24,7 +25,7 @@ namespace EnterpriseApplications.Tests
             var dt = db.getTableBySql("select mc from t_help order by id");
             Assert.Equal(new[] { "ax", "bx", "cx" }, new[] { dt.Rows[0][0], dt.Rows[1][0], dt.Rows[2][0] });
             Assert.Equal(0, db.getTableBySql("select * from no_such_table").Rows.Count);
-            Assert.True(System.IO.File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + "test.dll"));
+            Assert.True(System.IO.File.Exists(dir + "test.dll"));
         }
     }
 }
