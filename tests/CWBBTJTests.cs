@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using DORMELIA.NSRTJ.CWBB;
 using DORMELIA.NSRTJ.SqlLite;
-using Microsoft.Win32;
 using Xunit;
 
 namespace EnterpriseApplications.Tests
@@ -18,14 +17,13 @@ namespace EnterpriseApplications.Tests
 
         public CWBBTJTests()
         {
-            Assert.NotNull(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH"));
             if (db.getTableBySql("select name from sqlite_master where name='BBPZ_ZB'").Rows.Count == 0)
                 db.ExecuteQuery(File.ReadAllText(Dir + "cwbb.sql"));
             db.ExecutePrc(new ArrayList { "delete from BBDR_XXB", "delete from BBSJ_XXB", "delete from t_pz_xtcs" });
-            Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\eTax@SH", false);
+            TestHost.DeleteSoftware("eTax@SH");
         }
 
-        static void RegisterETax() => Registry.LocalMachine.CreateSubKey(@"SOFTWARE\eTax@SH").SetValue("Path", Dir + "etax/");
+        static void RegisterETax() => TestHost.SetSoftware("eTax@SH", "Path", Dir + "etax/");
 
         static string Collect(string ssny = "202611")
         {

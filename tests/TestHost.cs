@@ -1,12 +1,14 @@
 using System;
 using System.Reflection;
+using Microsoft.Win32;
+using Xunit;
 
 namespace EnterpriseApplications.Tests
 {
-    // Under Mono, xunit's test domain names its base folder without the separator at its end, which a program's own
-    // domain has (as .NET Framework's always has): put it back, so that SQLiteHelp's test.dll lands in the tests' folder.
     static class TestHost
     {
+        // Under Mono, xunit's test domain names its base folder without the separator at its end, which a program's own
+        // domain has (as .NET Framework's always has): put it back, so that SQLiteHelp's test.dll lands in the tests' folder.
         internal static readonly string Dir = WithSeparator();
 
         static string WithSeparator()
@@ -16,6 +18,19 @@ namespace EnterpriseApplications.Tests
             if (setup != null && !setup.ApplicationBase.EndsWith("/"))
                 setup.ApplicationBase += "/";
             return AppDomain.CurrentDomain.BaseDirectory;
+        }
+
+        // HKLM\SOFTWARE\<key>, only in the scratch registry that the test command names.
+        internal static void SetSoftware(string key, string name, string value)
+        {
+            Assert.False(string.IsNullOrEmpty(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH")), "MONO_REGISTRY_PATH must name a scratch folder");
+            Registry.LocalMachine.CreateSubKey(@"SOFTWARE\" + key).SetValue(name, value);
+        }
+
+        internal static void DeleteSoftware(string key)
+        {
+            Assert.False(string.IsNullOrEmpty(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH")), "MONO_REGISTRY_PATH must name a scratch folder");
+            Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\" + key, false);
         }
     }
 }
