@@ -5,7 +5,7 @@
 #   mission.mdb (made from mission.sql), and its running process winform (a copy of sleep).
 set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
-: "${MONO_REGISTRY_PATH:?point MONO_REGISTRY_PATH at the folder of Mono's machine registry}"
+: "${MONO_REGISTRY_PATH:?point MONO_REGISTRY_PATH at the folder of the Mono machine registry}"
 reg() { # key under HKLM\SOFTWARE (lower case, as Mono keeps it), value name, value
   mkdir -p "$MONO_REGISTRY_PATH/LocalMachine/software/$1"
   printf '<values>\n<value name="%s" type="string">%s</value>\n</values>\n' "$2" "$3" > "$MONO_REGISTRY_PATH/LocalMachine/software/$1/values.xml"
