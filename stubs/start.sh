@@ -12,9 +12,9 @@ reg() { # key under HKLM\SOFTWARE (lower case, as Mono keeps it), value name, va
 }
 reg 'etax@sh' Path "$here/etax/"
 reg csstax Library "$here/zrrs/winform"
-rm -f "$here/zrrs/mission.mdb"
+rm -f "$here/zrrs/mission.mdb" "$here/zrrs/winform"
 sed "s#@ETAX@#$here/etax/#" "$here/zrrs/mission.sql" | sqlite3 "$here/zrrs/mission.mdb"
 cp "$(command -v sleep)" "$here/zrrs/winform"
-"$here/zrrs/winform" 3600 &
+"$here/zrrs/winform" 3600 >/dev/null 2>&1 &
 echo "eTax@SH stand-in: $here/etax/"
 echo "ZRRS stand-in: $here/zrrs/, process winform $! (stop it with: kill $!)"
