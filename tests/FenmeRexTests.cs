@@ -51,7 +51,6 @@ namespace EnterpriseApplications.Tests
 
             string winform = Path.Combine(zrrs, "winform");
             File.Copy("/bin/sleep", winform);
-            Process.Start("chmod", "+x " + winform).WaitForExit();
             Process process = Process.Start(winform, "60");
             try
             {
@@ -64,7 +63,7 @@ namespace EnterpriseApplications.Tests
             }
             finally
             {
-                Process.GetProcessById(process.Id).Kill();
+                process.Kill();
             }
         }
 
