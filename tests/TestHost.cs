@@ -20,17 +20,15 @@ namespace EnterpriseApplications.Tests
             return AppDomain.CurrentDomain.BaseDirectory;
         }
 
-        // HKLM\SOFTWARE\<key>, only in the scratch registry that the test command names.
-        internal static void SetSoftware(string key, string name, string value)
-        {
-            Assert.False(string.IsNullOrEmpty(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH")), "MONO_REGISTRY_PATH must name a scratch folder");
-            Registry.LocalMachine.CreateSubKey(@"SOFTWARE\" + key).SetValue(name, value);
-        }
+        internal static void SetSoftware(string key, string name, string value) => Software().CreateSubKey(key).SetValue(name, value);
 
-        internal static void DeleteSoftware(string key)
+        internal static void DeleteSoftware(string key) => Software().DeleteSubKeyTree(key, false);
+
+        // HKLM\SOFTWARE, only in the scratch registry that the test command names.
+        static RegistryKey Software()
         {
             Assert.False(string.IsNullOrEmpty(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH")), "MONO_REGISTRY_PATH must name a scratch folder");
-            Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\" + key, false);
+            return Registry.LocalMachine.CreateSubKey("SOFTWARE");
         }
     }
 }
