@@ -53,13 +53,15 @@ namespace DORMELIA.NSRTJ.SqlLite
 
             try
             {
-                SQLiteConnection conn = getConnection();
+                using (SQLiteConnection conn = getConnection())
                 if (conn != null)
                 {
-                    SQLiteCommand cmd = new SQLiteCommand(conn); //建立Command对象
-                    cmd.CommandText = sql; //指定SQL语句为CommandText属性
-                    SQLiteDataAdapter sda = new SQLiteDataAdapter(cmd); //建立数据适配器
-                    sda.Fill(dt); //将数据填充到DataTable中
+                    using (SQLiteCommand cmd = new SQLiteCommand(conn)) //建立Command对象
+                    {
+                        cmd.CommandText = sql; //指定SQL语句为CommandText属性
+                        using (SQLiteDataAdapter sda = new SQLiteDataAdapter(cmd)) //建立数据适配器
+                            sda.Fill(dt); //将数据填充到DataTable中
+                    }
                     return dt;
                 }
                 else
@@ -86,12 +88,14 @@ namespace DORMELIA.NSRTJ.SqlLite
             int count = 0;
             try
             {
-                SQLiteConnection conn = getConnection();
+                using (SQLiteConnection conn = getConnection())
                 if (conn != null)
                 {
-                    SQLiteCommand sc = new SQLiteCommand(conn);
-                    sc.CommandText = sql;
-                    count = sc.ExecuteNonQuery();
+                    using (SQLiteCommand sc = new SQLiteCommand(conn))
+                    {
+                        sc.CommandText = sql;
+                        count = sc.ExecuteNonQuery();
+                    }
                 }
                 return count;
             }
@@ -116,15 +120,15 @@ namespace DORMELIA.NSRTJ.SqlLite
             SQLiteTransaction myTrans = conn.BeginTransaction();
             SQLiteCommand myCmd = conn.CreateCommand();
             myCmd.Transaction = myTrans;
-            for (int i = 0; i < list.Count; i++)
-            {
-                myCmd.CommandText = list[i].ToString();
-                myCmd.CommandType = CommandType.Text;
-                myCmd.ExecuteNonQuery();
-                myCmd.Parameters.Clear();
-            }
             try
             {
+                for (int i = 0; i < list.Count; i++)
+                {
+                    myCmd.CommandText = list[i].ToString();
+                    myCmd.CommandType = CommandType.Text;
+                    myCmd.ExecuteNonQuery();
+                    myCmd.Parameters.Clear();
+                }
                 myTrans.Commit();
                 myCmd.Dispose();
                 conn.Close();
@@ -133,6 +137,7 @@ namespace DORMELIA.NSRTJ.SqlLite
             catch (Exception)
             {
                 myTrans.Rollback();
+                myCmd.Dispose();
                 conn.Close();
                 return false;
             }
@@ -144,7 +149,7 @@ namespace DORMELIA.NSRTJ.SqlLite
 
         public int ExecuteNonQueryByParam(string cmdText, params SQLiteParameter[] commandParameters)
         {
-            SQLiteCommand cmd = new SQLiteCommand();
+            using (SQLiteCommand cmd = new SQLiteCommand())
             using (SQLiteConnection conn = getConnection())
             {
                 PrepareCommand(cmd, conn, null, cmdText, commandParameters);
