@@ -64,6 +64,23 @@ namespace EnterpriseApplications.Tests
         }
 
         [Fact]
+        public void SaysWhatWasNotCollected_NoSentFilesOfThePeriodOrNoSubReportConfigured()
+        {
+            RegisterETax();
+            Assert.Equal("未找到历史数据!", Collect("202610"));
+
+            db.ExecuteQuery("update BBPZ_FB set JCDL='none'");
+            try
+            {
+                Assert.Equal("没有找到附表配置数据！没有找到附表配置数据！", Collect());
+            }
+            finally
+            {
+                db.ExecuteQuery("update BBPZ_FB set JCDL='gn001'");
+            }
+        }
+
+        [Fact]
         public void ListsTheCollectedReportsAndThoseNotCollected()
         {
             RegisterETax();

@@ -63,6 +63,7 @@ namespace DORMELIA.NSRTJ.CWBB
                         //申报数据
                         string yh = getSBYSJ(nsrsbm, directory, ssny);
                         string s = getWSBSJ(nsrsbm, directory);
+                        error += yh + s;
                     }
                 }
             }
@@ -217,7 +218,7 @@ namespace DORMELIA.NSRTJ.CWBB
                                                 else
                                                 {
                                                     error = "没有找到附表配置数据！";
-                                                    return "";
+                                                    return error;
                                                 }
                                             }
                                             catch (Exception ex)
@@ -364,7 +365,7 @@ namespace DORMELIA.NSRTJ.CWBB
                                         else
                                         {
                                             error = "没有找到附表配置数据！";
-                                            return "";
+                                            return error;
                                         }
                                     }
                                     catch (Exception ex)
