@@ -76,24 +76,15 @@ namespace DORMELIA.NSRTJ.CWBB
         public Hashtable getWCJSJ(string nsrsbm, string ssny, Hashtable ht)
         {
             Hashtable ths = new Hashtable();
-            IDictionaryEnumerator myEnumerator = ht.GetEnumerator();
-            try
+            foreach (DictionaryEntry myEntry in ht)
             {
-                while (myEnumerator.MoveNext())
+                string bbsjSql = "select * from bbsj_xxb where bb_dm='" + myEntry.Key + "' and ssqq="
+                    + ssny + "01 and ssqz<=" + ssny + "31";
+                DataTable dt = SQLiteHelp.CreateSQLiteHelp().getTableBySql(bbsjSql);
+                if (dt.Rows.Count == 0)
                 {
-                    DictionaryEntry myEntry = (DictionaryEntry)myEnumerator.Current;
-                    string bbsjSql = "select * from bbsj_xxb where bb_dm='" + myEntry.Key + "' and ssqq="
-                        + ssny + "01 and ssqz<=" + ssny + "31";
-                    DataTable dt = SQLiteHelp.CreateSQLiteHelp().getTableBySql(bbsjSql);
-                    if (dt.Rows.Count == 0)
-                    {
-                        ths.Add(myEntry.Key, myEntry.Value);
-                    }
+                    ths.Add(myEntry.Key, myEntry.Value);
                 }
-            }
-            finally
-            {
-                (myEnumerator as IDisposable)?.Dispose();
             }
             return ths;
         }
