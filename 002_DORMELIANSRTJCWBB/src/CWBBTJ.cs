@@ -214,7 +214,7 @@ namespace DORMELIA.NSRTJ.CWBB
                                             }
                                             catch (Exception ex)
                                             {
-                                                error = "读取‘" + xbbPzDt.Rows[k]["BB_LX"].ToString() + "’数据失败！原因为：" + ex.Message.ToString();
+                                                error = "读取‘" + xbbPzDt.Rows[k]["BB_LX"].ToString() + "’数据失败！原因为：" + ex.Message;
                                                 break;
                                             }
                                         }
@@ -361,7 +361,7 @@ namespace DORMELIA.NSRTJ.CWBB
                                     }
                                     catch (Exception ex)
                                     {
-                                        error = "读取‘" + xbbPzDt.Rows[i]["BB_LX"].ToString() + "’数据失败！原因为：" + ex.Message.ToString();
+                                        error = "读取‘" + xbbPzDt.Rows[i]["BB_LX"].ToString() + "’数据失败！原因为：" + ex.Message;
                                         break;
                                     }
                                 }
