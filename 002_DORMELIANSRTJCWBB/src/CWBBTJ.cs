@@ -94,7 +94,6 @@ namespace DORMELIA.NSRTJ.CWBB
             string error = "";
             string s = p + @"\SBSJ\Sent";
             ArrayList sqlList = new ArrayList();
-            string js = "";
             DirectoryInfo TheFolder = new DirectoryInfo(s);
             foreach (FileSystemInfo NextFolder in TheFolder.GetFileSystemInfos())
             {
@@ -140,7 +139,6 @@ namespace DORMELIA.NSRTJ.CWBB
                                                             string insertfbbSql = "insert into BBDR_XXB(NSRNM,SSQQ,SSQZ,BB_LX,BB_DM,BB_MC,JCDL) values('" + nsrsbm +
                                                                 "'," + ssqs + "," + ssqz + ",'" + fbbPzDt.Rows[j]["BB_LX"].ToString() +
                                                                 "','" + fbbPzDt.Rows[j]["BB_DM"].ToString() + "','" + fbbPzDt.Rows[j]["BBDM_MC"].ToString() + "','gn001')";
-                                                            js = js + @"报表：" + fbbPzDt.Rows[j]["BBDM_MC"].ToString() + @";";
                                                             sqlList.Add(delfbbSql);
                                                             sqlList.Add(insertfbbSql);
                                                             string delsjSql = "delete from BBSJ_XXB where NSRNM='" + nsrsbm + "' and SSQQ=" + ssqs + " and SSQZ=" + ssqz + " and BB_LX='" + fbbPzDt.Rows[j]["BB_LX"].ToString() + "' and BB_DM='" + fbbPzDt.Rows[j]["BB_DM"].ToString() + "' and JCDL='gn001'";
@@ -246,7 +244,6 @@ namespace DORMELIA.NSRTJ.CWBB
         {
             string error = "";
             ArrayList sqlList = new ArrayList();
-            string js = "";
             string[] xmls = Directory.GetFiles(p + @"\SBSJ\ToSend");
             if (xmls.Length > 0)
             {
@@ -287,7 +284,6 @@ namespace DORMELIA.NSRTJ.CWBB
                                                     string insertfbbSql = "insert into BBDR_XXB(NSRNM,SSQQ,SSQZ,BB_LX,BB_DM,BB_MC,JCDL) values('" + nsrsbm +
                                                         "'," + ssqs + "," + ssqz + ",'" + fbbPzDt.Rows[k]["BB_LX"].ToString() +
                                                         "','" + fbbPzDt.Rows[k]["BB_DM"].ToString() + "','" + fbbPzDt.Rows[k]["BBDM_MC"].ToString() + "','gn001')";
-                                                    js = js + @"报表：" + fbbPzDt.Rows[k]["BBDM_MC"].ToString() + @";";
                                                     sqlList.Add(delfbbSql);
                                                     sqlList.Add(insertfbbSql);
                                                     string delsjSql = "delete from BBSJ_XXB where NSRNM='" + nsrsbm + "' and SSQQ=" + ssqs + " and SSQZ=" + ssqz + " and BB_LX='" + fbbPzDt.Rows[k]["BB_LX"].ToString() + "' and BB_DM='" + fbbPzDt.Rows[k]["BB_DM"].ToString() + "' and JCDL='gn001'";
